@@ -1,0 +1,36 @@
+using System;
+using System.Runtime.InteropServices;
+using ImageGear.Formats.PDF;
+
+namespace App.Pdf.Native
+{
+    internal class GraphicStateFactory : ImGearPDFObject
+    {
+        // Gets default graphic state.
+        [DllImport("IGPDF19nu.dll", EntryPoint = "CPDEGeneral_GetDefaultGState")]
+        private static extern void GetDefaultGState([In, Out] FilterDefinitions.GraphicStateData state);
+
+        public GraphicStateFactory()
+        {
+        }
+
+        internal override void ReleaseHandle()
+        {
+        }
+
+        public static ImGearPDEGraphicState CreateDefaultState()
+        {
+            ImGearPDEGraphicState pGS = null;
+            try
+            {
+                FilterDefinitions.GraphicStateData tGS = new FilterDefinitions.GraphicStateData();
+                GraphicStateFactory.GetDefaultGState(tGS);
+                pGS = new ImGearPDEGraphicState(tGS);
+            }
+            catch (System.Exception)
+            {
+            }
+            return pGS;
+        }
+    }
+}
