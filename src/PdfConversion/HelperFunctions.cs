@@ -243,18 +243,18 @@ namespace PdfConversion
         /// <param name="Lessmem">
         /// Escribir el archivo Memoria Virtual a disco.
         /// </param>
-        public ႳႤ.ByteStream ConvertStream(ႳႤ.ByteStream PSBuffer, int PageNumber,int OutputDpi, string OutputPath, bool Lessmem)
+        public ByteStream ConvertStream(ByteStream PSBuffer, int PageNumber,int OutputDpi, string OutputPath, bool Lessmem)
         {
             long currentIndex = 0;
-            ႳႤ.ByteStream outStream = null;
+            ByteStream outStream = null;
             try
             {
-                currentIndex = PSBuffer.ႳႭ();
-                PSBuffer.ႰႣ(StreamLockMode.Ⴗ.ႳႳ);
-                PSBuffer.ႤႠ(0, StreamSeekOrigin.Ⴜ.ႤႠ);
-                int psSize = (int)PSBuffer.ႳႭ();
-                PSBuffer.ႤႠ(currentIndex, StreamSeekOrigin.Ⴜ.ႳႳ);
-                byte[] psBytes = PSBuffer.ႰႠ(psSize);                
+                currentIndex = PSBuffer.GetPosition();
+                PSBuffer.SetLockMode(StreamLockMode.None);
+                PSBuffer.Seek(0, StreamSeekOrigin.End);
+                int psSize = (int)PSBuffer.GetPosition();
+                PSBuffer.Seek(currentIndex, StreamSeekOrigin.Begin);
+                byte[] psBytes = PSBuffer.ReadBytes(psSize);                
                 int OutBufSize = CPSEngine_ConvertPStoPDF_buf(
                     handle,
                     psBytes,
@@ -276,8 +276,8 @@ namespace PdfConversion
                     Lessmem,
                     byOutBuf,
                     byOutBuf.Length);
-                outStream = ႳႤ.ByteStream.Ⴃ(byOutBuf, 0, OutBufSize, StreamAccessMode.Ⴀ.ႳႤ);
-                outStream.ႤႠ(0, StreamSeekOrigin.Ⴜ.ႳႳ);
+                outStream = ByteStream.Ⴃ(byOutBuf, 0, OutBufSize, StreamAccessMode.Ⴀ.ႳႤ);
+                outStream.Seek(0, StreamSeekOrigin.Begin);
             }
             catch (Exception e)
             {
@@ -285,7 +285,7 @@ namespace PdfConversion
             }
             finally
             {
-                PSBuffer.ႤႠ(currentIndex, StreamSeekOrigin.Ⴜ.ႳႳ);
+                PSBuffer.Seek(currentIndex, StreamSeekOrigin.Begin);
             }
             return outStream;
         }
@@ -336,21 +336,21 @@ namespace PdfConversion
             if (File.Exists(resourcePath + CPSEngineFile) == false)
             {
                 if (ImGearWarning.AddWarning != null)
-                    ImGearWarning.ႳႳ(ImGearErrorCodes.UnableToStart, PathStrings.GetText(1958999564) + CPSEngineFile + SecondaryStrings.Lookup(1958999568));
+                    ImGearWarning.Report(ImGearErrorCodes.UnableToStart, PathStrings.GetText(1958999564) + CPSEngineFile + SecondaryStrings.Lookup(1958999568));
                 
                 True = false;                
             }
             if (File.Exists(resourcePath + CCFile) == false)
             {
                 if (ImGearWarning.AddWarning != null)
-                    ImGearWarning.ႳႳ(ImGearErrorCodes.UnableToStart, PathStrings.GetText(1958999564) + CCFile + SecondaryStrings.Lookup(1958999568));
+                    ImGearWarning.Report(ImGearErrorCodes.UnableToStart, PathStrings.GetText(1958999564) + CCFile + SecondaryStrings.Lookup(1958999568));
             
                 True = false;                
             }
             if (File.Exists(resourcePath + CPSEngineCMFile) == false)
             {
                 if (ImGearWarning.AddWarning != null)
-                    ImGearWarning.ႳႳ(ImGearErrorCodes.UnableToStart, PathStrings.GetText(1958999564) + CPSEngineCMFile + SecondaryStrings.Lookup(1958999568));
+                    ImGearWarning.Report(ImGearErrorCodes.UnableToStart, PathStrings.GetText(1958999564) + CPSEngineCMFile + SecondaryStrings.Lookup(1958999568));
             
                 True = false;                
             }
@@ -375,31 +375,31 @@ internal sealed class EngineStrings
             case 0: text = "ଝஆ\"ૄൗ"; break;
             case 1: text = "ۙ"; break;
             case 2: text = "උ"; break;
-            case 3: text = ""; break;
+            case 3: text = "\u08D0\u0DF9\u06AA\u0B6C\u0B85%\u0AD0\u0D33\u08D0\u0DE2"; break;
             case 4: text = ""; break;
-            case 5: text = ""; break;
+            case 5: text = "\u0AD2\u0D15\u08F3\u0DC2\u06AA\u0B5B\u0BA4\u000F\u0AF2\u0D0E\u08A0\u0DC4\u069C\u0B4B\u0BB9\u0013\u0AF0\u0D19\u08E5\u0D96\u069F\u0B51\u0BBA\u0003\u0AF1\u0D5A\u08F7\u0DD3\u068B\u0B5D\u0BF6\u0008\u0AED\u0D0E\u08A0\u0DD0\u0696\u0B4D\u0BB8\u0002\u0AB9\u0D5A\u08D0\u0DD9\u068A\u0B4C\u0B85\u0005\u0AF0\u0D13\u08F0\u0DC2\u06D9\u0B4B\u0BA3\u0016\u0AF2\u0D15\u08F2\u0DC2\u06D9\u0B51\u0BA5F\u0AEC\u0D15\u08F4\u0D96\u0698\u0B4E\u0BB7\u000F\u0AEE\u0D1B\u08E2\u0DDA\u069C\u0B16"; break;
             case 6: text = "%૫ഈࣣේڜ"; break;
             case 7: text = "ஆ\t૮ഃࣧෙڗ"; break;
             case 8: text = "ଋஒ\""; break;
             case 9: text = ""; break;
-            case 10: text = ""; break;
-            case 11: text = ""; break;
-            case 12: text = ""; break;
+            case 10: text = "\u0DF0\u0696\u0B4A\u0BBB"; break;
+            case 11: text = "\u08C8\u0DD3\u0695\u0B48"; break;
+            case 12: text = "\u0D01\u08B0\u0DCB\u06D9\u0B43\u0BE7\u001B\u0AA2\u0D01\u08B2\u0DCB\u06D9\u0B6A\u0B91l"; break;
             case 13: text = "\u0AD1൰"; break;
-            case 14: text = ""; break;
+            case 14: text = "\u001D\u0AB2\u0D07\u08A0\u0DCD\u06C8\u0B45\u0BF6\u000A\u0A88"; break;
             case 15: text = "௺"; break;
             case 16: text = "୵அ"; break;
             case 17: text = "ں୷"; break;
-            case 18: text = ""; break;
+            case 18: text = "\u0DF7\u06AA\u0B7B\u0B9F/\u0ABA\u0D4F\u08C4\u0DD3\u069A\u0B57\u0BB2\u0003"; break;
             case 19: text = "ࣂ\u0DE5"; break;
             case 20: text = "ാ"; break;
-            case 21: text = ""; break;
-            case 22: text = ""; break;
+            case 21: text = "\u0AC1\u0D16\u08EF\u0DC5\u069C\u0B5C\u0B97\u0014\u0AF0\u0D15\u08F7"; break;
+            case 22: text = ")\u0AF2\u0D1F\u08EE\u0DF7\u068B\u0B4A\u0BB9\u0011"; break;
             case 23: text = "\u0BA5\u0012ૻഖࣥ"; break;
             case 24: text = "\u0B51"; break;
-            case 25: text = ""; break;
-            case 26: text = ""; break;
-            case 27: text = ""; break;
+            case 25: text = "\u06D9\u0B40\u0BBB\u000A\u0AEC\u0D09\u08BA\u0DCE\u069F\u0B59\u0BEBD\u0AEA\u0D0E\u08F4\u0DC6\u06C3\u0B17\u0BF9\u0011\u0AF5\u0D0D\u08AE\u0DCE\u069F\u0B59\u0BF8\u0009\u0AF0\u0D1D\u08AF\u0DC5\u069A\u0B50\u0BB3\u000B\u0AE3\u0D55\u08F8\u0DD0\u0698\u0B15\u0BB2\u0007\u0AF6\u0D1B\u08AF\u0D87\u06D7\u0B08\u0BF9D"; break;
+            case 26: text = "\u0D88"; break;
+            case 27: text = "\u08BC\u0D99\u0689\u0B06"; break;
             case 28: text = "റ"; break;
             case 29: text = ""; break;
             case 30: text = ""; break;
@@ -407,21 +407,21 @@ internal sealed class EngineStrings
             case 32: text = ""; break;
             case 33: text = ""; break;
             case 34: text = ""; break;
-            case 35: text = ""; break;
+            case 35: text = "\u08E1\u0DC6\u0689\u0B54\u0BBF\u0005\u0AE3\u0D0E\u08E9\u0DD9\u0697\u0B17\u0BA6\u0009\u0AF1\u0D0E\u08F3\u0DD5\u068B\u0B51\u0BA6\u0012"; break;
             case 36: text = "മࣹෆڜ"; break;
             case 37: text = "\u0ACEടࣶීڕ"; break;
             case 38: text = "\"૧ഊࣴෞ"; break;
-            case 39: text = ""; break;
+            case 39: text = "\u0B82\u0003\u0AFA\u0D0E\u08C5\u0DD8\u069A\u0B57\u0BB2\u000F\u0AEC\u0D1D"; break;
             case 40: text = "୯ி\u0002\u0AF6ഒ"; break;
             case 41: text = "ڥ"; break;
             case 42: text = ""; break;
-            case 43: text = ""; break;
-            case 44: text = ""; break;
-            case 45: text = ""; break;
+            case 43: text = "\u08E1\u0DC6\u0689\u0B54\u0BBF\u0005\u0AE3\u0D0E\u08E9\u0DD9\u0697\u0B17\u0BA6\u0002\u0AE4"; break;
+            case 44: text = "\u0D29\u08E1\u0DC0\u069C\u0B7E\u0BBA\u0007\u0AE5\u0D09"; break;
+            case 45: text = "\u0AC6\u0D08\u08E1\u0DC1\u06B4\u0B57\u0BB2\u0003"; break;
             case 46: text = ""; break;
             case 47: text = ""; break;
-            case 48: text = ""; break;
-            case 49: text = ""; break;
+            case 48: text = "\u0B5B\u0BA4\u0003\u0AE3\u0D0E\u08EF\u0DC4"; break;
+            case 49: text = "\u06AF\u0B59\u0BBA\u0013\u0AE7"; break;
             case 50: text = "෴ژୟ"; break;
             case 51: text = "ࣨෂڍୈ"; break;
         }
@@ -438,7 +438,7 @@ internal sealed class EngineStrings
     }
     static EngineStrings()
     {
-        byte[] publicKeyToken = System.Reflection.Assembly.GetExecutingAssembly().GetName().GetPublicKeyToken();
+        byte[] publicKeyToken = new byte[] { 0x80, 0xD6, 0x69, 0xB8, 0xB6, 0x06, 0xA2, 0xDA };
         int length = publicKeyToken.Length;
         key = new char[length];
         for (int index = 0; index < length; ++index)
@@ -467,16 +467,16 @@ internal sealed class PathStrings
         switch (slot)
         {
             default: text = null; break;
-            case 0: text = ""; break;
+            case 0: text = "\u0B6C\u0BBE\u0003\u0AA2\u0D2A\u08C4\u0DF0\u06D9\u0B5E\u0BB9\u0014\u0AEF\u0D1B\u08F4\u0D96\u0690\u0B4B\u0BF6\u0008\u0AED\u0D0E\u08A0\u0DDA\u0690\u0B5B\u0BB3\u0008\u0AF1\u0D1F\u08E4\u0D98"; break;
             case 1: text = ""; break;
-            case 2: text = ""; break;
+            case 2: text = "\u0DE4\u069C\u0B4B\u0BB9\u0013\u0AF0\u0D19\u08E5\u0D99\u06A9\u0B6B\u0BF9"; break;
             case 3: text = ""; break;
             case 4: text = "ഴ"; break;
             case 5: text = "\u0AD6ഃࣰී"; break;
             case 6: text = "%ૃ"; break;
             case 7: text = "ாl"; break;
             case 8: text = "୫\u0BDC"; break;
-            case 9: text = ""; break;
+            case 9: text = "\u06D6\u0B7E\u0BE7"; break;
             case 10: text = "෮ڷ"; break;
             case 11: text = "ࣂ\u0DF1"; break;
             case 12: text = "ഷ"; break;
@@ -486,7 +486,7 @@ internal sealed class PathStrings
             case 16: text = "\u0B7C\u0B97"; break;
             case 17: text = "ڻ୫"; break;
             case 18: text = "\u0DE4ڽ"; break;
-            case 19: text = ""; break;
+            case 19: text = "\u08C3\u0DDF\u068B\u0B5B\u0BBA\u0003"; break;
             case 20: text = "ഉࣰ\u0DD7ڗ"; break;
             case 21: text = "એ൰"; break;
             case 22: text = ""; break;
@@ -494,20 +494,20 @@ internal sealed class PathStrings
             case 24: text = ""; break;
             case 25: text = ""; break;
             case 26: text = ""; break;
-            case 27: text = ""; break;
-            case 28: text = ""; break;
+            case 27: text = "\u08D2\u0DD3\u068A\u0B57\u0BBA\u0013\u0AF6\u0D13\u08EF\u0DD8\u06A1"; break;
+            case 28: text = "\u0D3B\u08F5\u0DC2\u0696\u0B68\u0BB9\u0015\u0AEB\u0D0E\u08E9\u0DD9\u0697"; break;
             case 29: text = "ૄക࣮ෂ"; break;
             case 30: text = ""; break;
             case 31: text = "௸"; break;
             case 32: text = ""; break;
-            case 33: text = ""; break;
+            case 33: text = "\u06BD\u0B5D\u0BB0\u0007\u0AF7\u0D16\u08F4\u0DF5\u0696\u0B55\u0BA6\u0014\u0AE7\u0D09\u08F3\u0DDF\u0696\u0B56"; break;
             case 34: text = ""; break;
             case 35: text = "ࣄීډୌா"; break;
-            case 36: text = ""; break;
-            case 37: text = ""; break;
-            case 38: text = ""; break;
-            case 39: text = ""; break;
-            case 40: text = ""; break;
+            case 36: text = "\u0D4A\u08BA\u0DF7\u068C\u0B4C\u0BBE\u0009\u0AF0"; break;
+            case 37: text = "\u0AB2\u0D40\u08C3\u0DC4\u069C\u0B59\u0BA2\u0009\u0AF0"; break;
+            case 38: text = "V\u0AB8\u0D37\u08EF\u0DD2\u06BD\u0B59\u0BA2\u0003"; break;
+            case 39: text = "\u0B83\u0008\u0AE3\u0D18\u08EC\u0DD3\u06D9\u0B4C\u0BB9F\u0AE4\u0D13\u08EE\u0DD2\u06D9\u0B4C\u0BBE\u0003\u0AA2\u0D2A\u08EF\u0DC5\u068D\u0B6B\u0BB5\u0014\u0AEB\u0D0A\u08F4\u0D96\u068B\u0B5D\u0BA5\u0009\u0AF7\u0D08\u08E3\u0DD3\u06D9\u0B5E\u0BBF\u000A\u0AE7\u0D5A\u08A7"; break;
+            case 40: text = "\u0B68\u0B85#\u0AEC\u0D1D\u08E9\u0DD8\u069C\u0B16\u0BB7\u0012\u0AEF"; break;
             case 41: text = "ڥ"; break;
         }
         string encoded = text;
@@ -523,7 +523,7 @@ internal sealed class PathStrings
     }
     static PathStrings()
     {
-        byte[] publicKeyToken = System.Reflection.Assembly.GetExecutingAssembly().GetName().GetPublicKeyToken();
+        byte[] publicKeyToken = new byte[] { 0x80, 0xD6, 0x69, 0xB8, 0xB6, 0x06, 0xA2, 0xDA };
         int length = publicKeyToken.Length;
         key = new char[length];
         for (int index = 0; index < length; ++index)

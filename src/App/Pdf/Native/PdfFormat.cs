@@ -1,6 +1,3 @@
-using ႳႳ;
-using ႳႤ;
-using ႳႤႠ;
 using ImageGear.Core;
 using ImageGear.Formats;
 using ImageGear.Formats.PDF;

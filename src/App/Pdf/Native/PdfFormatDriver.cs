@@ -21,7 +21,7 @@ namespace App.Pdf.Native
 
 		private void InitializeFormatInfo()
 		{
-			m_ID = ImGearFormats.PDF;
+			m_ID = ImGearFormats.PS;
 			m_Name = SecondaryStrings.Lookup(1958999558);
 			m_FullName = TertiaryStrings.Lookup(1958999566);
 			m_DefaultExtension = StringTableTwo.GetString(1958999564);
@@ -30,23 +30,23 @@ namespace App.Pdf.Native
 
 		private void InitializeParameters()
 		{
-			m_Parameters.Add(new ImGearControlParameter(QuaternaryStrings.Lookup(1958999560), ImGearPDFTextEncoding.NONE));
-			m_Parameters.Add(new ImGearControlParameter(QuaternaryStrings.Lookup(1958999567), false));
-			m_Parameters.Add(new ImGearControlParameter(QuaternaryStrings.Lookup(1958999592), 0));
-			m_Parameters.Add(new ImGearControlParameter(QuaternaryStrings.Lookup(1958999566), 0));
-			m_Parameters.Add(new ImGearControlParameter(QuaternaryStrings.Lookup(1958999565), (int)ImGearPDF.PointsPerInch));
-			m_Parameters.Add(new ImGearControlParameter(TertiaryStrings.Lookup(1958999565), (int)ImGearPDF.PointsPerInch));
-			m_Parameters.Add(new ImGearControlParameter(EngineStrings.GetString(1958999567), ImGearPSType.POSTSCRIPT));
-			m_Parameters.Add(new ImGearControlParameter(EngineStrings.GetString(1958999566), ImGearPSLevel.LEVEL_3));
-			m_Parameters.Add(new ImGearControlParameter(EngineStrings.GetString(1958999565), (int)ImGearPDF.DefaultFontSize));
-			m_Parameters.Add(new ImGearControlParameter(StringTableThree.GetString(1958999606), 0));
-			m_Parameters.Add(new ImGearControlParameter(StringTableThree.GetString(1958999560), 0));
-			m_Parameters.Add(new ImGearControlParameter(StringTableThree.GetString(1958999567), ImGearPDFSmoothFlags.NONE));
-			m_Parameters.Add(new ImGearControlParameter(StringTableThree.GetString(1958999566), EngineStrings.GetString(1958999599)));
-			m_Parameters.Add(new ImGearControlParameter(SecondaryStrings.Lookup(1958999557), true));
+			m_Parameters.AddParameter(new ImGearControlParameter(QuaternaryStrings.Lookup(1958999560), ImGearPDFTextEncoding.NONE));
+			m_Parameters.AddParameter(new ImGearControlParameter(QuaternaryStrings.Lookup(1958999567), false));
+			m_Parameters.AddParameter(new ImGearControlParameter(QuaternaryStrings.Lookup(1958999592), 0));
+			m_Parameters.AddParameter(new ImGearControlParameter(QuaternaryStrings.Lookup(1958999566), 0));
+			m_Parameters.AddParameter(new ImGearControlParameter(QuaternaryStrings.Lookup(1958999565), (int)ImGearPDF.PointsPerInch));
+			m_Parameters.AddParameter(new ImGearControlParameter(TertiaryStrings.Lookup(1958999565), (int)ImGearPDF.PointsPerInch));
+			m_Parameters.AddParameter(new ImGearControlParameter(EngineStrings.GetString(1958999567), ImGearPSType.POSTSCRIPT));
+			m_Parameters.AddParameter(new ImGearControlParameter(EngineStrings.GetString(1958999566), ImGearPSLevel.LEVEL_3));
+			m_Parameters.AddParameter(new ImGearControlParameter(EngineStrings.GetString(1958999565), (int)ImGearPDF.DefaultFontSize));
+			m_Parameters.AddParameter(new ImGearControlParameter(StringTableThree.GetString(1958999606), 0));
+			m_Parameters.AddParameter(new ImGearControlParameter(StringTableThree.GetString(1958999560), 0));
+			m_Parameters.AddParameter(new ImGearControlParameter(StringTableThree.GetString(1958999567), ImGearPDFSmoothFlags.NONE));
+			m_Parameters.AddParameter(new ImGearControlParameter(StringTableThree.GetString(1958999566), EngineStrings.GetString(1958999599)));
+			m_Parameters.AddParameter(new ImGearControlParameter(SecondaryStrings.Lookup(1958999557), true));
 		}
 
-		public override ExportOptionsBase CreateOptions()
+		public override ExportOptionsBase BuildOptions()
 		{
 			PdfExportOptions options = new PdfExportOptions();
 			options.TextEncoding = (ImGearPDFTextEncoding)m_Parameters.GetByName(EngineStrings.GetString(1958999564)).Value;
@@ -67,10 +67,10 @@ namespace App.Pdf.Native
 			return options;
 		}
 
-		public override bool IsPdfStream(ByteStream stream)
+		public override bool Recognize(ByteStream stream)
 		{
 			bool result;
-			if (ImGearPDF.DetectMetadataFormat(stream) != ImGearMetadataFormats.PDF)
+			if (ImGearPDF.DetectMetadataFormat(stream) != ImGearMetadataFormats.PS)
 			{
 				result = false;
 			}
@@ -90,12 +90,12 @@ namespace App.Pdf.Native
 			return count;
 		}
 
-		public override ImGearRasterPage GetRasterPage(ByteStream stream, int pageIndex, PageSpec pageSpec, ExportOptionsBase exportOptions)
+		public override ImGearRasterPage LoadRasterPage(ByteStream stream, int pageIndex, PageSpec pageSpec, ExportOptionsBase exportOptions)
 		{
 			return null;
 		}
 
-		public override ImGearPage GetPage(ByteStream stream, int pageIndex, PageSpec pageSpec, ExportOptionsBase exportOptions)
+		public override ImGearPage LoadPage(ByteStream stream, int pageIndex, PageSpec pageSpec, ExportOptionsBase exportOptions)
 		{
 			PdfExportOptions options = (PdfExportOptions)exportOptions;
 			ImGearPDFPage page = null;
@@ -138,10 +138,10 @@ namespace App.Pdf.Native
 			for (int i = start; i < start + count; i++)
 			{
 				ImGearPDFDocumentPageArray pages = (ImGearPDFDocumentPageArray)document.Pages;
-				pages.AppendPage(null);
+				pages.AddPage(null);
 			}
 
-			document.StartPageIndex = start;
+			document.FirstPageIndex = start;
 			document.LoadedPageCount = count;
 			document.Metadata.Format = ImGearMetadataFormats.PDF;
 			if (document.Metadata.Child == null)

@@ -18,6 +18,22 @@ namespace ImageGear.Formats.PDF
         [DllImport(ImGearPDFObject.LibraryName)] private static extern int CPDFPreflightReport_GetRecordCount(IntPtr pReport);
         [DllImport(ImGearPDFObject.LibraryName)] private static extern IntPtr CPDFPreflightReport_GetRecord(IntPtr pReport, int index);
 
+        /// <summary>
+        /// Creates a preflight object that checks a document.
+        /// </summary>
+        /// <param name="document">The <see cref="ImGearPDFDocument"/> to check.</param>
+        public ImGearPDFPreflight(ImGearPDFDocument document)
+        {
+            try
+            {
+                handle = CPDFPreflight_Create(document.Handle.handle);
+            }
+            catch (Exception e)
+            {
+                ReportError(e);
+            }
+        }
+
         internal override void ReleaseHandle()
         {
             CPDFPreflight_Delete(handle);
