@@ -270,6 +270,7 @@ IG_EXPORT void* CPDDoc_OpenFromBuffer(const unsigned char* data, int length, con
 		doc->bytes.assign((const char*)data, (size_t)length);
 		doc->qpdf = std::make_shared<QPDF>();
 		doc->qpdf->setSuppressWarnings(true);
+		doc->qpdf->setImmediateCopyFrom(true); // streams copied into another document take their data now, not from bytes later
 		doc->qpdf->processMemoryFile("document", doc->bytes.data(), doc->bytes.size(), password);
 		doc->qpdf->getAllPages(); // reads the page tree now, so a broken one fails here
 		return new DocHandle{doc};
