@@ -8,6 +8,7 @@ namespace ImageGear.Formats.PDF
     public class ImGearPDEContent : ImGearPDFObject
     {
         private readonly List<object> m_Elements = new List<object>();
+        internal ImGearPDEForm m_Form;
 
         internal ImGearPDEContent(IntPtr Ptr)
         {
@@ -35,8 +36,6 @@ namespace ImageGear.Formats.PDF
                 resources = m_Form.Resources;
             }
         }
-
-        internal ImGearPDEForm m_Form;
 
         internal override void ReleaseHandle()
         {
