@@ -79,11 +79,11 @@ namespace ImageGear.Formats.PDF.Tests
         [Fact]
         public void RasterizeFollowsTheCropBoxAndRotation()
         {
-            ImGearRasterPage raster = Load(HalfBlack("/CropBox [20 0 180 100]")).Rasterize(24, 72, 72);
+            ImGearRasterPage raster = Load(TestFiles.HalfBlack("/CropBox [20 0 180 100]")).Rasterize(24, 72, 72);
             Assert.Equal(new[] { 160, 100 }, new[] { raster.DIB.Width, raster.DIB.Height });
             AssertHalves(raster.DIB, 160, 100);
 
-            raster = Load(HalfBlack("/Rotate 270")).Rasterize(24, 144, 144);
+            raster = Load(TestFiles.HalfBlack("/Rotate 270")).Rasterize(24, 144, 144);
             Assert.Equal(new[] { 200, 400 }, new[] { raster.DIB.Width, raster.DIB.Height });
             Assert.Equal(new[] { 255, 255, 0, 0 }, new[] { Gray(raster.DIB, 0, 0), Gray(raster.DIB, 199, 199),
                 Gray(raster.DIB, 0, 200), Gray(raster.DIB, 199, 399) });
@@ -117,13 +117,6 @@ namespace ImageGear.Formats.PDF.Tests
         private static ImGearDoublePoint At(double x, double y)
         {
             return new ImGearDoublePoint { X = x, Y = y };
-        }
-
-        private static byte[] HalfBlack(string entries)
-        {
-            return TestFiles.Pdf("<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] " + entries + " /Contents 4 0 R >>",
-                TestFiles.Stream("0 0 0 rg 0 0 100 100 re f"));
         }
 
         private static void AssertHalves(ImGearDIB dib, int width, int height)

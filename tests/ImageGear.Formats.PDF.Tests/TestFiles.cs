@@ -49,12 +49,12 @@ namespace ImageGear.Formats.PDF.Tests
             return Pdf(objects.ToArray());
         }
 
-        /// <summary>A one-page PDF of 200 x 100 points, black on its left half and white on its right.</summary>
-        public static byte[] HalfBlack()
+        /// <summary>A one-page PDF of 200 x 100 points, black on its left half and white on its right; pageEntries go into the page dictionary.</summary>
+        public static byte[] HalfBlack(string pageEntries = "")
         {
             return Pdf("<< /Type /Catalog /Pages 2 0 R >>",
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] " + pageEntries + " /Contents 4 0 R >>",
                 Stream("0 0 0 rg 0 0 100 100 re f"));
         }
 
