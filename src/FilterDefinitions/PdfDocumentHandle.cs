@@ -21,9 +21,6 @@ namespace FilterDefinitions
         [DllImport("IGPDF19nu.dll", EntryPoint = "CPDF_GetHostEncoding")]
         private static extern int NativeGetHostEncoding();
 
-        [DllImport("IGPDF19nu.dll", EntryPoint = "CPDFBase_GetErrorStatus", CharSet = CharSet.Ansi)]
-        private static extern int NativeGetErrorStatus(IntPtr handle, [MarshalAs(UnmanagedType.LPStr)] StringBuilder message, uint length);
-
         private PdfDocumentHandle()
         {
         }
@@ -69,7 +66,7 @@ namespace FilterDefinitions
             if (document.handle == IntPtr.Zero)
             {
                 StringBuilder message = new StringBuilder(256);
-                NativeGetErrorStatus(IntPtr.Zero, message, 256u);
+                CPDFBase_GetErrorStatus(IntPtr.Zero, message, 256u);
                 ImGearException.ThrowError(ImGearErrorCodes.FILEINVALID, message.ToString());
             }
             return document;

@@ -15,7 +15,7 @@ namespace ImageGear.Formats.PDF
 
         private bool m_Disposed;
 
-        [DllImport(LibraryName, CharSet = CharSet.Ansi)] private static extern int CPDFBase_GetErrorStatus(IntPtr pHandle,
+        [DllImport(LibraryName, CharSet = CharSet.Ansi)] internal static extern int CPDFBase_GetErrorStatus(IntPtr pHandle,
             [MarshalAs(UnmanagedType.LPStr)] StringBuilder pMessage, uint nLength);
 
         /// <summary>Initializes a new instance of the ImGearPDFObject class.</summary>
