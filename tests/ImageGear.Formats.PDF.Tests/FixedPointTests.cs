@@ -21,6 +21,7 @@ namespace ImageGear.Formats.PDF.Tests
             Assert.Equal(2.5, ImGearPDF.FixedToDouble(0x28000));
             Assert.Equal(0x28000, ImGearPDF.DoubleToFixed(2.5));
             Assert.Equal(1, ImGearPDF.DoubleToFixed(1.0 / 65536 * 0.6));
+            Assert.Equal(-0x28000, ImGearPDF.DoubleToFixed(-2.5));
         }
     }
 }

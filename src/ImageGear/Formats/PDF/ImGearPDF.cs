@@ -723,7 +723,7 @@ public int HostEncoding
 		{
 			int result = 0;
 			
-			result = (int)((double)(value * 65536.0d) + .5d);
+			result = (int)Math.Floor(value * 65536.0d + .5d);
 			
 			return result;
 		}
