@@ -26,6 +26,9 @@ static bool is_root(const DocPtr& doc, OH it)
 // A root handle made while the document had no outlines has an uninitialized item.
 static bool root_handle(BookmarkHandle* h) { return !h->item.isInitialized() || is_root(h->doc, h->item); }
 
+// Setters change only a real item, never the outline root.
+static bool editable(BookmarkHandle* h, OH it) { return it.isDictionary() && !root_handle(h); }
+
 // The handle's dictionary (null if none); a root handle picks up /Outlines made since, or
 // creates it when create is set.
 static OH item(BookmarkHandle* h, bool create = false)
@@ -245,7 +248,7 @@ IG_EXPORT void CPDBookmark_SetFlags(void* bm, int flags)
 	IG_LOCK;
 	IG_TRY {
 		OH it = item(bmh(bm));
-		if (!it.isDictionary() || root_handle(bmh(bm))) return;
+		if (!editable(bmh(bm), it)) return;
 		it.replaceKey("/F", OH::newInteger(flags));
 		ig_touch(bmh(bm)->doc);
 	} IG_CATCH_VOID
@@ -274,7 +277,7 @@ IG_EXPORT void CPDBookmark_SetTitle(void* bm, const char* title, int len)
 	IG_TRY {
 		OH it = item(bmh(bm));
 		(void)len;
-		if (!it.isDictionary() || root_handle(bmh(bm))) return;
+		if (!editable(bmh(bm), it)) return;
 		it.replaceKey("/Title", OH::newUnicodeString(title ? title : ""));
 		ig_touch(bmh(bm)->doc);
 	} IG_CATCH_VOID
@@ -301,7 +304,7 @@ IG_EXPORT void CPDBookmark_SetOpen(void* bm, int open)
 	IG_LOCK;
 	IG_TRY {
 		OH it = item(bmh(bm));
-		if (!it.isDictionary() || root_handle(bmh(bm))) return;
+		if (!editable(bmh(bm), it)) return;
 		it.replaceKey("/Count", OH::newInteger(open ? 0 : -1));
 		recount(bmh(bm)->doc, it);
 	} IG_CATCH_VOID
@@ -415,7 +418,7 @@ IG_EXPORT void CPDBookmark_Remove(void* bm)
 	IG_LOCK;
 	IG_TRY {
 		OH it = item(bmh(bm));
-		if (!it.isDictionary() || root_handle(bmh(bm))) return;
+		if (!editable(bmh(bm), it)) return;
 		OH p = it.getKey("/Parent");
 		unlink(it);
 		if (p.isDictionary()) recount(bmh(bm)->doc, p);
@@ -461,7 +464,7 @@ IG_EXPORT void CPDBookmark_SetAction(void* bm, void* act)
 	IG_TRY {
 		OH it = item(bmh(bm));
 		ActionHandle* a = acth(act);
-		if (!it.isDictionary() || root_handle(bmh(bm)) || !a->dict.isDictionary()) return;
+		if (!editable(bmh(bm), it) || !a->dict.isDictionary()) return;
 		QPDF& q = *bmh(bm)->doc->qpdf;
 		QPDF* from = a->doc ? a->doc->qpdf.get() : nullptr;
 		OH d = a->dict;
@@ -516,7 +519,7 @@ IG_EXPORT void CPDBookmark_SetColor(void* bm, const IGDeviceNBasic* c)
 	if (!c) return;
 	IG_TRY {
 		OH it = item(bmh(bm));
-		if (!it.isDictionary() || root_handle(bmh(bm))) return;
+		if (!editable(bmh(bm), it)) return;
 		double v[4], rgb[3];
 		for (int i = 0; i < 4; i++) v[i] = c->value[i] < 0 ? 0 : c->value[i] > 255 ? 255 : c->value[i];
 		for (int i = 0; i < 3; i++)
