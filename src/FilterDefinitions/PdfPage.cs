@@ -338,9 +338,9 @@ namespace FilterDefinitions
             ImGearPDFFixedMatrix matrix = new ImGearPDFFixedMatrix();
             matrix.A = matrix.D = ImGearPDF.DoubleToFixed(1d);
             ImGearPDEForm form = new ImGearPDEForm(streamDict, resources, matrix);
-            if (page != null)
+            ImGearPDEImage image = page != null ? CreateImage(page, rect) : null;
+            if (image != null)
             {
-                ImGearPDEImage image = CreateImage(page, rect);
                 ImGearPDEContent content = form.GetContent();
                 content.AddElement(2147483646, image);
                 ImGearPDFBasDict contentStream = null;
@@ -396,10 +396,10 @@ namespace FilterDefinitions
             }
             if (color.Red == color.Green && color.Green == color.Blue)
             {
-                content = content + string.Format(StringTableOne.GetString(1958999584), color.Red / 255d);
+                content = content + string.Format(CultureInfo.InvariantCulture, StringTableOne.GetString(1958999584), color.Red / 255d);
                 return;
             }
-            content = content + string.Format(TertiaryStrings.Lookup(1958999596), color.Red / 255d, color.Green / 255d, color.Blue / 255d);
+            content = content + string.Format(CultureInfo.InvariantCulture, TertiaryStrings.Lookup(1958999596), color.Red / 255d, color.Green / 255d, color.Blue / 255d);
         }
 
         private void AppendLineStyle(ref string content, ImGearARTXMLline line)
@@ -412,11 +412,11 @@ namespace FilterDefinitions
             }
             if (line.Color.Red == line.Color.Green && line.Color.Green == line.Color.Blue)
             {
-                content = content + string.Format(PrimaryStrings.Lookup(1958999610), line.Color.Red / 255d);
+                content = content + string.Format(CultureInfo.InvariantCulture, PrimaryStrings.Lookup(1958999610), line.Color.Red / 255d);
             }
             else
             {
-                content = content + string.Format(EngineStrings.GetString(1958999591), line.Color.Red / 255d, line.Color.Green / 255d, line.Color.Blue / 255d);
+                content = content + string.Format(CultureInfo.InvariantCulture, EngineStrings.GetString(1958999591), line.Color.Red / 255d, line.Color.Green / 255d, line.Color.Blue / 255d);
             }
             if (line.Width != 1)
             {
@@ -438,7 +438,7 @@ namespace FilterDefinitions
 
         private void AppendRectangle(ref string content, double lineWidth, ImGearPDFFixedRect rect, bool fill)
         {
-            content = content + string.Format(TertiaryStrings.Lookup(1958999586),
+            content = content + string.Format(CultureInfo.InvariantCulture, TertiaryStrings.Lookup(1958999586),
                 ImGearPDF.FixedToDouble(rect.Left) + lineWidth / 2d,
                 ImGearPDF.FixedToDouble(rect.Bottom) + lineWidth / 2d,
                 ImGearPDF.FixedToDouble(rect.Right - rect.Left) - lineWidth,
@@ -469,11 +469,11 @@ namespace FilterDefinitions
             double controlTop = ImGearPDF.FixedToDouble(rect.Top - centerY) * kappa + cy;
             double controlBottom = cy - ImGearPDF.FixedToDouble(centerY - rect.Bottom) * kappa;
 
-            content = content + string.Format(SecondaryStrings.Lookup(1958999585), cx, top);
-            content = content + string.Format(TertiaryStrings.Lookup(1958999585), controlRight, top, right, controlTop, right, cy);
-            content = content + string.Format(PrimaryStrings.Lookup(1958999608), right, controlBottom, controlRight, bottom, cx, bottom);
-            content = content + string.Format(StringTableTwo.GetString(1958999590), controlLeft, bottom, left, controlBottom, left, cy);
-            content = content + string.Format(StringTableOne.GetString(1958999590), left, controlTop, controlLeft, top, cx, top);
+            content = content + string.Format(CultureInfo.InvariantCulture, SecondaryStrings.Lookup(1958999585), cx, top);
+            content = content + string.Format(CultureInfo.InvariantCulture, TertiaryStrings.Lookup(1958999585), controlRight, top, right, controlTop, right, cy);
+            content = content + string.Format(CultureInfo.InvariantCulture, PrimaryStrings.Lookup(1958999608), right, controlBottom, controlRight, bottom, cx, bottom);
+            content = content + string.Format(CultureInfo.InvariantCulture, StringTableTwo.GetString(1958999590), controlLeft, bottom, left, controlBottom, left, cy);
+            content = content + string.Format(CultureInfo.InvariantCulture, StringTableOne.GetString(1958999590), left, controlTop, controlLeft, top, cx, top);
             content = content + string.Format(PathStrings.GetText(1958999596), new object[0]);
             if (fill)
             {
@@ -539,9 +539,9 @@ namespace FilterDefinitions
             }
             ExtendRect(rect, lineWidth, secondX, secondY);
 
-            content = content + string.Format(SecondaryStrings.Lookup(1958999585), firstX, firstY);
-            content = content + string.Format(EngineStrings.GetString(1958999589), start.X, start.Y);
-            content = content + string.Format(StringTableTwo.GetString(1958999589), secondX, secondY);
+            content = content + string.Format(CultureInfo.InvariantCulture, SecondaryStrings.Lookup(1958999585), firstX, firstY);
+            content = content + string.Format(CultureInfo.InvariantCulture, EngineStrings.GetString(1958999589), start.X, start.Y);
+            content = content + string.Format(CultureInfo.InvariantCulture, StringTableTwo.GetString(1958999589), secondX, secondY);
 
             if (ending.String == StringTableTwo.GetString(1958999588))
             {
@@ -635,17 +635,17 @@ namespace FilterDefinitions
         {
             float determinant = Determinant(m);
             float[] result = new float[16];
-            result[0] = determinant * (m[5] * m[10] - m[6] * m[9]);
-            result[1] = -determinant * (m[1] * m[10] - m[2] * m[9]);
-            result[2] = determinant * (m[1] * m[6] - m[2] * m[5]);
+            result[0] = (m[5] * m[10] - m[6] * m[9]) / determinant;
+            result[1] = -(m[1] * m[10] - m[2] * m[9]) / determinant;
+            result[2] = (m[1] * m[6] - m[2] * m[5]) / determinant;
             result[3] = 0f;
-            result[4] = -determinant * (m[4] * m[10] - m[6] * m[8]);
-            result[5] = determinant * (m[0] * m[10] - m[2] * m[8]);
-            result[6] = -determinant * (m[0] * m[6] - m[2] * m[4]);
+            result[4] = -(m[4] * m[10] - m[6] * m[8]) / determinant;
+            result[5] = (m[0] * m[10] - m[2] * m[8]) / determinant;
+            result[6] = -(m[0] * m[6] - m[2] * m[4]) / determinant;
             result[7] = 0f;
-            result[8] = determinant * (m[4] * m[9] - m[5] * m[8]);
-            result[9] = -determinant * (m[0] * m[9] - m[1] * m[8]);
-            result[10] = determinant * (m[0] * m[5] - m[1] * m[4]);
+            result[8] = (m[4] * m[9] - m[5] * m[8]) / determinant;
+            result[9] = -(m[0] * m[9] - m[1] * m[8]) / determinant;
+            result[10] = (m[0] * m[5] - m[1] * m[4]) / determinant;
             result[11] = 0f;
             result[12] = -(m[12] * result[0] + m[13] * result[4] + m[14] * result[8]);
             result[13] = -(m[12] * result[1] + m[13] * result[5] + m[14] * result[9]);
@@ -706,7 +706,7 @@ namespace FilterDefinitions
                 matrix = InvertMatrix(matrix);
                 foreach (float value in matrix)
                 {
-                    description = description + value.ToString() + StringTableOne.GetString(1958999610);
+                    description = description + value.ToString(CultureInfo.InvariantCulture) + StringTableOne.GetString(1958999610);
                 }
                 description = description + color.Red + PrimaryStrings.Lookup(1958999613) + color.Green + SecondaryStrings.Lookup(1958999610) + color.Blue + EngineStrings.GetString(1958999588) + color.Reserved + PrimaryStrings.Lookup(1958999612);
             }
@@ -1127,9 +1127,9 @@ namespace FilterDefinitions
                 {
                     if (tokens[i] == StringTableOne.GetString(1958999603))
                     {
-                        line.Color.Red = (byte)(255d * double.Parse(tokens[i - 3]));
-                        line.Color.Green = (byte)(255d * double.Parse(tokens[i - 2]));
-                        line.Color.Blue = (byte)(255d * double.Parse(tokens[i - 1]));
+                        line.Color.Red = (byte)(255d * double.Parse(tokens[i - 3], CultureInfo.InvariantCulture));
+                        line.Color.Green = (byte)(255d * double.Parse(tokens[i - 2], CultureInfo.InvariantCulture));
+                        line.Color.Blue = (byte)(255d * double.Parse(tokens[i - 1], CultureInfo.InvariantCulture));
                         line.Color.Reserved = 0;
                     }
                 }
@@ -1237,7 +1237,7 @@ namespace FilterDefinitions
         {
             if (line != null && line.Color != null)
             {
-                ImGearPDFBasString appearance = new ImGearPDFBasString(document, false, string.Format(StringTableOne.GetString(1958999602), line.Color.Red / 255d, line.Color.Green / 255d, line.Color.Blue / 255d));
+                ImGearPDFBasString appearance = new ImGearPDFBasString(document, false, string.Format(CultureInfo.InvariantCulture, StringTableOne.GetString(1958999602), line.Color.Red / 255d, line.Color.Green / 255d, line.Color.Blue / 255d));
                 dict.Put(new ImGearPDFAtom(StringTableTwo.GetString(1958999612)), appearance);
                 appearance.Dispose();
             }
@@ -1451,7 +1451,7 @@ namespace FilterDefinitions
                 }
                 if (reader.HasValue && stack.Count > 0)
                 {
-                    TextRun run = (TextRun)stack[stack.Count - 1];
+                    TextRun run = ((TextRun)stack[stack.Count - 1]).Clone();
                     run.Text = reader.Value;
                     if (runs.Count > 0)
                     {
@@ -1547,7 +1547,9 @@ namespace FilterDefinitions
                 box.SelectionColor = System.Drawing.Color.FromArgb(run.TextColor.Red, run.TextColor.Green, run.TextColor.Blue);
                 start += box.SelectedText.Length;
             }
-            return box.Rtf;
+            string rtf = box.Rtf;
+            box.Dispose();
+            return rtf;
         }
 
         private ArrayList ParseRtf(string rtf)
@@ -1570,6 +1572,7 @@ namespace FilterDefinitions
                 }
                 run = new TextRun(box.Text[i].ToString(), box.SelectionFont, box.SelectionColor, box.SelectionAlignment, box.SelectionCharOffset);
             }
+            box.Dispose();
             if (run != null)
             {
                 runs.Add(run);
@@ -2005,9 +2008,10 @@ namespace FilterDefinitions
                             }
                             else if (parts[i].StartsWith(QuaternaryStrings.Lookup(1958999600)))
                             {
-                                TextColor.Red = ParseColorComponent(parts[i].Substring(4, 3));
-                                TextColor.Green = ParseColorComponent(parts[i].Substring(8, 3));
-                                TextColor.Blue = ParseColorComponent(parts[i].Substring(12, 3));
+                                string[] rgb = parts[i].Substring(4).TrimEnd(')').Split(',');
+                                TextColor.Red = Convert.ToByte(rgb[0]);
+                                TextColor.Green = Convert.ToByte(rgb[1]);
+                                TextColor.Blue = Convert.ToByte(rgb[2]);
                             }
                             break;
                         case 6:
@@ -2087,7 +2091,7 @@ namespace FilterDefinitions
                 {
                     result += string.Format(QuaternaryStrings.Lookup(1958999606), new object[0]);
                 }
-                result += string.Format(PrimaryStrings.Lookup(1958999566), Font.Size);
+                result += string.Format(CultureInfo.InvariantCulture, PrimaryStrings.Lookup(1958999566), Font.Size);
                 result += string.Format(SecondaryStrings.Lookup(1958999553), ToDictFontName(Font.Name));
                 return result;
             }

@@ -114,8 +114,9 @@ namespace PdfConversion
                 CPSEngine_SetTempDir(handle, tempDir);
                 InitializeEngine();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                ReportError(e);
             }
         }
 
@@ -252,7 +253,7 @@ namespace PdfConversion
                 currentIndex = PSBuffer.GetPosition();
                 PSBuffer.SetLockMode(StreamLockMode.None);
                 PSBuffer.Seek(0, StreamSeekOrigin.End);
-                int psSize = (int)PSBuffer.GetPosition();
+                int psSize = (int)(PSBuffer.GetPosition() - currentIndex);
                 PSBuffer.Seek(currentIndex, StreamSeekOrigin.Begin);
                 byte[] psBytes = PSBuffer.ReadBytes(psSize);                
                 int OutBufSize = CPSEngine_ConvertPStoPDF_buf(

@@ -276,9 +276,8 @@ IG_EXPORT void CPDBookmark_SetTitle(void* bm, const char* title, int len)
 	IG_LOCK;
 	IG_TRY {
 		OH it = item(bmh(bm));
-		(void)len;
 		if (!editable(bmh(bm), it)) return;
-		it.replaceKey("/Title", OH::newUnicodeString(title ? title : ""));
+		it.replaceKey("/Title", OH::newUnicodeString(title ? std::string(title, len) : ""));
 		ig_touch(bmh(bm)->doc);
 	} IG_CATCH_VOID
 }
@@ -512,7 +511,7 @@ IG_EXPORT int CPDBookmark_GetColor(void* bm, IGDeviceNBasic* c)
 	} IG_CATCH(0)
 }
 
-// The caller fills only value[]: space 0 (unset) or 2 = RGB, 1 = GRAY, 3 = CMYK (made RGB).
+// space 1 = GRAY, 2 = RGB (0, unset, is taken as RGB), 3 = CMYK (made RGB).
 IG_EXPORT void CPDBookmark_SetColor(void* bm, const IGDeviceNBasic* c)
 {
 	IG_LOCK;
@@ -534,11 +533,10 @@ IG_EXPORT void CPDBookmark_SetColor(void* bm, const IGDeviceNBasic* c)
 IG_EXPORT void* CPDBookmark_GetByTitle(void* bm, const char* title, int len, int maxDepth)
 {
 	IG_LOCK;
-	(void)len;
 	if (!title) return nullptr;
 	IG_TRY {
 		Seen seen;
-		return wrap(bmh(bm) ? bmh(bm)->doc : DocPtr(), find(item(bmh(bm)), title, maxDepth, seen));
+		return wrap(bmh(bm) ? bmh(bm)->doc : DocPtr(), find(item(bmh(bm)), std::string(title, len), maxDepth, seen));
 	} IG_CATCH(nullptr)
 }
 

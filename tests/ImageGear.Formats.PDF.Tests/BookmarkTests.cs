@@ -132,6 +132,9 @@ namespace ImageGear.Formats.PDF.Tests
             colour[1] = 200;
             colour[2] = 255;
             c2.SetColor(colour);
+            ImGearPixel gray = new ImGearPixel(1, 8);
+            gray[0] = 128;
+            c1.SetColor(gray);
 
             ImGearPDFBookmark f1 = doc.GetBookmark().FindTitle("Kapitel 1 \u00fcber \u4e2d", 1), f2 = f1.GetNext();
             Assert.Equal("Kapitel 1 \u00fcber \u4e2d", f1.Title);
@@ -140,6 +143,8 @@ namespace ImageGear.Formats.PDF.Tests
             Assert.True(f2.Open);
             ImGearPixel read = f2.GetColor();
             Assert.Equal(new[] { 0, 200, 255 }, new[] { read[0], read[1], read[2] });
+            read = f1.GetColor();
+            Assert.Equal(new[] { 128, 128, 128 }, new[] { read[0], read[1], read[2] });
             f1.Open = true;
             Assert.True(doc.GetBookmark().GetFirstChild().Open);
         }

@@ -29,6 +29,9 @@ namespace ImageGear.Formats.PDF.Tests
                     ExportOptionsBase options = driver.BuildOptions();
                     ByteStream stream = new ByteStream(TwoPages);
                     Assert.Equal(2, driver.GetPageCount(stream, options));
+                    ByteStream shifted = new ByteStream(Encoding.ASCII.GetBytes("skip\n" + Encoding.ASCII.GetString(TwoPages)));
+                    shifted.SetPosition(5);
+                    Assert.Equal(2, driver.GetPageCount(shifted, options));
 
                     ImGearDIB dib = ((ImGearPDFPage)driver.LoadPage(stream, 0, null, options)).Rasterize(8, 36, 36).DIB;
                     Assert.Equal(new byte[] { 0, 0, 255, 255 }, new[] { Pixel(dib, 2, 2), Pixel(dib, 47, 47), Pixel(dib, 52, 2), Pixel(dib, 97, 47) });
@@ -37,6 +40,7 @@ namespace ImageGear.Formats.PDF.Tests
                     Assert.Equal(new[] { 1, 1, 1 }, new[] { document.FirstPageIndex, document.LoadedPageCount, document.Pages.Count });
                     Assert.Equal(ImGearMetadataFormats.PDF, document.Metadata.Format);
                     Assert.Equal(15, Assert.IsType<ImGearMetadataTree>(document.Metadata.Child).Tag);
+                    new App.Pdf.Metadata.PdfMetadataEditor(document).ApplyReplacements();
                     dib = document.Pages[0].Rasterize(8, 36, 36).DIB;
                     Assert.Equal(new byte[] { 255, 255 }, new[] { Pixel(dib, 2, 2), Pixel(dib, 47, 47) });
                 }
@@ -47,7 +51,7 @@ namespace ImageGear.Formats.PDF.Tests
             });
         }
 
-        /// <summary>Without the resource files Initialize warns, and PostScript then fails with PDFCantFindRegistry.</summary>
+        /// <summary>Without the resource files Initialize warns, and PostScript then fails with PDFCantFindRegistry; a converter whose setup fails throws.</summary>
         [Fact]
         public void MissingResourceFilesWarnAndLeavePostScriptUnavailable()
         {
@@ -65,6 +69,7 @@ namespace ImageGear.Formats.PDF.Tests
                     Assert.Contains(ImGearErrorCodes.PDFCantFindRegistry, warnings);
                     ImGearException e = Assert.Throws<ImGearException>(() => driver.GetPageCount(new ByteStream(TwoPages), driver.BuildOptions()));
                     Assert.Equal(ImGearErrorCodes.PDFCantFindRegistry, e.ErrorCode);
+                    Assert.Throws<ImGearException>(() => new PdfConverter(null));
                 }
                 finally
                 {

@@ -49,6 +49,8 @@ namespace ImageGear.Formats.PDF.Tests
 
             ImGearResolution resolution = page.Rasterize(At(0, 0), size, 8, 72.5, 96).DIB.ImageResolution;
             Assert.Equal(new[] { 725, 10, 96, 1 }, new[] { resolution.NumeratorX, resolution.DenominatorX, resolution.NumeratorY, resolution.DenominatorY });
+            resolution = page.Rasterize(At(0, 0), size, 8, 2.01, 96).DIB.ImageResolution;
+            Assert.Equal(new[] { 201, 100 }, new[] { resolution.NumeratorX, resolution.DenominatorX });
         }
 
         /// <summary>An empty size, a resolution of 0 and an unsupported bit depth throw the code's errors.</summary>

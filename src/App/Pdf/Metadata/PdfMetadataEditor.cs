@@ -58,6 +58,8 @@ namespace App.Pdf.Metadata
 
         private void ReplaceLeaf(ImGearMetadataTree tree, string[] keys, int index)
         {
+            if (tree == null)
+                return;
             string key = keys[index];
             ImGearMetadataNode pNode = FindChild(tree, key);
             if (pNode == null)
@@ -214,7 +216,7 @@ namespace App.Pdf.Metadata
         private string GetListValue(ImGearMetadataTree tree)
         {
             string strVal = String.Empty;
-            if ((tree.Children != null) && (tree.Children[0] != null))
+            if ((tree.Children != null) && (tree.Children.Count > 0) && (tree.Children[0] != null))
             {
                 foreach (Object child in (tree.Children[0] as ImGearMetadataTree).Children)
                 {

@@ -107,7 +107,7 @@ namespace App.Pdf.Native
 		{
 			try
 			{
-				handle = NativeCreate(text, text.Length);
+				handle = NativeCreate(text, System.Text.Encoding.Default.GetByteCount(text));
 			}
 			catch (Exception ex)
 			{

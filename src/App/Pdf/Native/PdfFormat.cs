@@ -136,7 +136,7 @@ namespace App.Pdf.Native
             }
             else
             {
-                first_page = doc.PageCount - 1;
+                first_page = System.Math.Max(0, doc.PageCount - 1);
             }
 
             int pages_to_load;

@@ -121,7 +121,7 @@ namespace App.Pdf.Native
 				}
 				else
 				{
-					start = handle.PageCount - 1;
+					start = System.Math.Max(0, handle.PageCount - 1);
 				}
 			}
 

@@ -35,7 +35,7 @@ namespace ImageGear.Formats.PDF
         {
             try
             {
-                handle = String_Create(doc.handle, ImGearPDF.ToPdfFlag(isIndirect), value, value.Length);
+                handle = String_Create(doc.handle, ImGearPDF.ToPdfFlag(isIndirect), value, Encoding.Default.GetByteCount(value));
             }
             catch (Exception exp)
             {

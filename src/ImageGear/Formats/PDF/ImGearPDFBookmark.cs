@@ -175,7 +175,7 @@ namespace ImageGear.Formats.PDF
             {
                 try
                 {
-                    Bookmark_SetTitle(handle, value, value.Length);
+                    Bookmark_SetTitle(handle, value, System.Text.Encoding.Default.GetByteCount(value));
                 }
                 catch (Exception exp)
                 {
@@ -442,14 +442,17 @@ namespace ImageGear.Formats.PDF
                 switch (color.ChannelCount)
                 {
                     case 1:
+                        cl.Space = App.Pdf.Metadata.ColorModel.GRAY;
                         cl.Value[0] = color[0];
                         break;
                     case 3:
+                        cl.Space = App.Pdf.Metadata.ColorModel.RGB;
                         cl.Value[0] = color[0];
                         cl.Value[1] = color[1];
                         cl.Value[2] = color[2];
                         break;
                     case 4:
+                        cl.Space = App.Pdf.Metadata.ColorModel.CMYK;
                         cl.Value[0] = color[0];
                         cl.Value[1] = color[1];
                         cl.Value[2] = color[2];
@@ -475,7 +478,7 @@ namespace ImageGear.Formats.PDF
             ImGearPDFBookmark retVal = null;
             try
             {
-                retVal = new ImGearPDFBookmark(Bookmark_GetByTitle(handle, title, title.Length, maxDepth));
+                retVal = new ImGearPDFBookmark(Bookmark_GetByTitle(handle, title, System.Text.Encoding.Default.GetByteCount(title), maxDepth));
                 if (retVal.handle == IntPtr.Zero)
                 {
 					retVal = null;

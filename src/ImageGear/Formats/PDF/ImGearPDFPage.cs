@@ -302,8 +302,8 @@ namespace ImageGear.Formats.PDF
 			int yScale = get_res_scale (resolutionY);
 
             retVal.DIB.ImageResolution = new IG.ImGearResolution(
-                (int)(resolutionX * xScale), xScale,
-				(int)(resolutionY * yScale), yScale,
+                (int)Math.Round(resolutionX * xScale), xScale,
+				(int)Math.Round(resolutionY * yScale), yScale,
                 IG.ImGearResolutionUnits.INCH);
 
             this.ImageScanLinesCopy (retVal.DIB, rect, resX, resY);
@@ -329,7 +329,7 @@ namespace ImageGear.Formats.PDF
 					double fraction = res * power;
 					fraction -= Math.Floor (fraction);
 
-					if (fraction < epsilon)
+					if (fraction < epsilon || fraction > 1 - epsilon)
 						break;
 
 					power *= 10;
