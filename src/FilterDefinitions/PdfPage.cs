@@ -900,12 +900,12 @@ namespace FilterDefinitions
             matrix.D = rect.Top - rect.Bottom;
             matrix.H = rect.Left;
             matrix.V = rect.Bottom;
-            return new ImGearPDEImage(attributes, matrix, ImGearPDEImageDataFlags.DECODED, pdeColorSpace, (ImGearPDEColorValue)null, filters, (ImGearPDFStream)null, data);
+            return new ImGearPDEImage(attributes, matrix, ImGearPDEImageDataFlags.DECODED, pdeColorSpace, null, filters, null, data);
         }
 
         private int GetRotationMode(ImGearPDFBasDict dict)
         {
-            int mode = 1;
+            int mode = (int)ImGearOrientationModes.TOP_LEFT;
             if (!dict.Known(new ImGearPDFAtom(StringTableThree.GetString(1958999611))))
             {
                 return mode;
@@ -940,8 +940,7 @@ namespace FilterDefinitions
             {
                 return null;
             }
-            ImGearPDFBasObj value = dict.Get(new ImGearPDFAtom(QuaternaryStrings.Lookup(1958999611)));
-            ImGearPDFBasArray values = (ImGearPDFBasArray)value;
+            ImGearPDFBasArray values = (ImGearPDFBasArray)dict.Get(new ImGearPDFAtom(QuaternaryStrings.Lookup(1958999611)));
             ImGearARTXMLrgb color = new ImGearARTXMLrgb();
             color.Red = (byte)(255d * ImGearPDF.FixedToDouble(((ImGearPDFBasFixed)values.Get(0u)).Value));
             color.Green = (byte)(255d * ImGearPDF.FixedToDouble(((ImGearPDFBasFixed)values.Get(1u)).Value));
@@ -956,8 +955,7 @@ namespace FilterDefinitions
             {
                 return null;
             }
-            ImGearPDFBasObj value = dict.Get(new ImGearPDFAtom(PathStrings.GetText(1958999589)));
-            ImGearPDFBasArray values = (ImGearPDFBasArray)value;
+            ImGearPDFBasArray values = (ImGearPDFBasArray)dict.Get(new ImGearPDFAtom(PathStrings.GetText(1958999589)));
             ImGearARTXMLrgb color = new ImGearARTXMLrgb();
             color.Red = (byte)(255d * ImGearPDF.FixedToDouble(((ImGearPDFBasFixed)values.Get(0u)).Value));
             color.Green = (byte)(255d * ImGearPDF.FixedToDouble(((ImGearPDFBasFixed)values.Get(1u)).Value));
@@ -1395,8 +1393,7 @@ namespace FilterDefinitions
                 runs.Add(new TextRun(GetDefaultFontString(dict)));
                 return runs;
             }
-            ImGearPDFBasObj value = dict.Get(new ImGearPDFAtom(QuaternaryStrings.Lookup(1958999613)));
-            ImGearPDFBasString richText = (ImGearPDFBasString)value;
+            ImGearPDFBasString richText = (ImGearPDFBasString)dict.Get(new ImGearPDFAtom(QuaternaryStrings.Lookup(1958999613)));
             XmlNamespaceManager namespaces = new XmlNamespaceManager(new NameTable());
             XmlParserContext context = new XmlParserContext(null, namespaces, null, XmlSpace.None, Encoding.ASCII);
             XmlTextReader reader = new XmlTextReader(richText.Value, XmlNodeType.Element, context);
@@ -1456,7 +1453,7 @@ namespace FilterDefinitions
                     if (runs.Count > 0)
                     {
                         TextRun last = (TextRun)runs[runs.Count - 1];
-                        if (last.DiffersFrom(run))
+                        if (last.HasSameFormat(run))
                         {
                             last.Text += run.Text;
                             continue;
@@ -1855,7 +1852,7 @@ namespace FilterDefinitions
                 CharOffset = charOffset;
             }
 
-            public bool IsPlain()
+            public bool HasAlignmentOrOffset()
             {
                 if (Alignment != HorizontalAlignment.Left)
                 {
@@ -1897,7 +1894,7 @@ namespace FilterDefinitions
                 return CharOffset == charOffset;
             }
 
-            public bool DiffersFrom(TextRun other)
+            public bool HasSameFormat(TextRun other)
             {
                 if (Font.Name != other.Font.Name)
                 {
