@@ -75,7 +75,7 @@ namespace FilterDefinitions
         /// <summary>Converts the PostScript held by a stream to PDF and opens it.</summary>
         public static PdfDocumentHandle OpenPostScriptStream(ByteStream stream, int pageWidth, int pageHeight, string jobOptionsFile, bool autoPosition)
         {
-            return OpenFromStream(ImGearPDF.OpenStream(stream, pageWidth, pageHeight, jobOptionsFile, autoPosition), null);
+            return OpenFromStream(ImGearPDF.ConvertPostScriptStream(stream, pageWidth, pageHeight, jobOptionsFile, autoPosition), null);
         }
 
         public PdfPage GetPage(int index)

@@ -39,7 +39,7 @@ namespace App.Pdf.Native
             m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.EngineStrings.GetString(1958999559), ImGearPDFSaveFlags.FULL | ImGearPDFSaveFlags.COLLECT_GARBAGE));
             m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.QuaternaryStrings.Lookup(1958999552), (int)ImGearPDF.PrintDpi));
             m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.TertiaryStrings.Lookup(1958999558), (int)ImGearPDF.PrintDpi));
-            m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.EngineStrings.GetString(1958999565), (int)ImGearPDF.DefaultFontSize));
+            m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.EngineStrings.GetString(1958999565), (int)ImGearPDF.DefaultDepth));
             m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.StringTableThree.GetString(1958999553), (int)ImGearPDF.BitsPerComponent));
             m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.StringTableOne.GetString(1958999562), PdfConversion.StringTableThree.GetString(1958999593)));
             m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.StringTableTwo.GetString(1958999552), (ImGearPDFSmoothFlags)13));

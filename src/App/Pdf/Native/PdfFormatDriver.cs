@@ -38,7 +38,7 @@ namespace App.Pdf.Native
 			m_Parameters.AddParameter(new ImGearControlParameter(TertiaryStrings.Lookup(1958999565), (int)ImGearPDF.PointsPerInch));
 			m_Parameters.AddParameter(new ImGearControlParameter(EngineStrings.GetString(1958999567), ImGearPSType.POSTSCRIPT));
 			m_Parameters.AddParameter(new ImGearControlParameter(EngineStrings.GetString(1958999566), ImGearPSLevel.LEVEL_3));
-			m_Parameters.AddParameter(new ImGearControlParameter(EngineStrings.GetString(1958999565), (int)ImGearPDF.DefaultFontSize));
+			m_Parameters.AddParameter(new ImGearControlParameter(EngineStrings.GetString(1958999565), (int)ImGearPDF.DefaultDepth));
 			m_Parameters.AddParameter(new ImGearControlParameter(StringTableThree.GetString(1958999606), 0));
 			m_Parameters.AddParameter(new ImGearControlParameter(StringTableThree.GetString(1958999560), 0));
 			m_Parameters.AddParameter(new ImGearControlParameter(StringTableThree.GetString(1958999567), ImGearPDFSmoothFlags.NONE));

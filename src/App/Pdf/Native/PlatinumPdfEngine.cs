@@ -12,11 +12,11 @@ namespace App.Pdf.Native
         static readonly string ThirdResourceFolder = PdfConversion.StringTableThree.GetString(1958999564);
         static readonly string DefaultResourceFolder = PdfConversion.TertiaryStrings.Lookup(1958999553);
 
-        public PdfEngine(int cacheSize, string resourcesLocation)
+        public PdfEngine(int threadId, string resourcesLocation)
         {
             try
             {
-                handle = CPDFEngine_Create(0, cacheSize);
+                handle = CPDFEngine_Create(0, threadId);
                 string resourcesLocation2 = resourcesLocation;
                 if (!resourcesLocation.EndsWith(PdfConversion.TertiaryStrings.Lookup(1958999593)))
                 {
@@ -90,7 +90,7 @@ namespace App.Pdf.Native
         [DllImport("IGPDF19nu.dll", EntryPoint = "CPDFEngine_Create")]
         private static extern IntPtr CPDFEngine_Create(
             uint maj_ver,
-            int cacheSize);
+            int threadId);
 
         [DllImport("IGPDF19nu.dll", EntryPoint = "CPDFEngine_AddResourcePath")]
         private static extern void CPDFEngine_AddResourcePath(

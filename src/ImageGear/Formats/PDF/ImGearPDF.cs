@@ -33,43 +33,43 @@ namespace ImageGear.Formats.PDF
 		public ImGearPDF() {}
 		private static string resourcePath = EngineStrings.GetString(1958999599);
 
-        private static readonly string defaultEncodingPath1 = QuaternaryStrings.Lookup(1958999593);
-        private static readonly string defaultEncodingPath2 = PathStrings.GetText(1958999593);
+        private static readonly string pdfEngineResourcePath = QuaternaryStrings.Lookup(1958999593);
+        private static readonly string psConverterResourcePath = PathStrings.GetText(1958999593);
 
-		private static ArrayList lookup = new ArrayList();
+		private static ArrayList threadEngines = new ArrayList();
 
 		private static PdfConverter sharedEncoder = null;
 		private static Mutex mutex = new Mutex();
 
-		private static short gstateAngleThetaDegrees = 72;
-		private static short gstateAnglePhiDegrees = 96;
-		private static short gstateAngleRhoDegrees = 24;
-		private static short gstateScaling = 300;
-		private static short gstateObliqueAngle = 8;
+		private static short pointsPerInch = 72;
+		private static short defaultDpi = 96;
+		private static short defaultDepth = 24;
+		private static short printDpi = 300;
+		private static short bitsPerComponent = 8;
 
 		internal static short PointsPerInch {
 			get {
-				return gstateAngleThetaDegrees;
+				return pointsPerInch;
 			}
 		}
 		internal static short DefaultDpi {
 			get {
-				return gstateAnglePhiDegrees;
+				return defaultDpi;
 			}
 		}
-		internal static short DefaultFontSize {
+		internal static short DefaultDepth {
 			get {
-				return gstateAngleRhoDegrees;
+				return defaultDepth;
 			}
 		}
 		internal static short PrintDpi {
 			get {
-				return gstateScaling;
+				return printDpi;
 			}
 		}
 		internal static short BitsPerComponent {
 			get {
-				return gstateObliqueAngle;
+				return bitsPerComponent;
 			}
 		}
 
@@ -83,22 +83,22 @@ public int HostEncoding
 			get { return PdfDocumentHandle.HostEncoding; }
 		}
 
-		internal static void ReleaseResources()
+		internal static void LockEngine()
 		{
 			PdfEngine.Lock();
 		}
 
-		internal static void ResetState()
+		internal static void UnlockEngine()
 		{
 			PdfEngine.Unlock();
 		}
 
-		internal static void ClearState()
+		internal static void HandleEngineCatch()
 		{
 			PdfEngine.HandleCatch();
 		}
 
-		internal static void ReleaseLibrary()
+		internal static void HandleConverterCatch()
 		{
 			PdfConverter.HandleCatch();
 		}
@@ -340,14 +340,14 @@ public int HostEncoding
 			return result;
 		}
 
-		internal static ByteStream OpenStream(ByteStream stream, int first, int count, string name, bool flag)
+		internal static ByteStream ConvertPostScriptStream(ByteStream stream, int first, int count, string name, bool flag)
 		{
 			if(sharedEncoder == null)
 				ImGearException.ThrowError(ImGearErrorCodes.PDFCantFindRegistry, PrimaryStrings.Lookup(1958999594));
 			return sharedEncoder.ConvertStream(stream, first, count, name, flag);
 		}
 
-		internal static string ReadString(string source, int first, int count, string name, bool flag)
+		internal static string ConvertPostScriptFile(string source, int first, int count, string name, bool flag)
 		{
 			if(sharedEncoder == null)
 				ImGearException.ThrowError(ImGearErrorCodes.PDFCantFindRegistry, StringTableTwo.GetString(1958999594));
@@ -360,7 +360,7 @@ public int HostEncoding
 
 		internal static PdfEngine FindThreadEntry(int threadId)
 		{
-			foreach(PdfEngine entry in lookup)
+			foreach(PdfEngine entry in threadEngines)
 			{
 				if(entry.ThreadId == threadId)
 				{
@@ -470,7 +470,7 @@ public int HostEncoding
 				PdfEngine pdfEntry;
 				PdfEngine psEntry;
 
-				System.Collections.ArrayList syncRoot = lookup;
+				System.Collections.ArrayList syncRoot = threadEngines;
 				System.Threading.Monitor.Enter(syncRoot);
 				try
 				{
@@ -497,7 +497,7 @@ public int HostEncoding
 						pdfEntry = FindThreadEntry(threadId);
 						if(pdfEntry == null)
 						{
-							lookup.Add(new PdfEngine(threadId, ImGearPDF.resourcePath + defaultEncodingPath1));
+							threadEngines.Add(new PdfEngine(threadId, ImGearPDF.resourcePath + pdfEngineResourcePath));
 						}
 						else
 						{
@@ -512,14 +512,14 @@ public int HostEncoding
                             ImGearException.ThrowError(ImGearErrorCodes.PDFCantFindRegistry, StringTableOne.GetString(1958999594));
 						}
 
-						if(PdfConverter.ValidateResourceFiles(ImGearPDF.resourcePath + defaultEncodingPath2))
+						if(PdfConverter.ValidateResourceFiles(ImGearPDF.resourcePath + psConverterResourcePath))
 						{
 							try
 							{
 								mutex.WaitOne();
 								if(sharedEncoder == null)
 								{
-									sharedEncoder = new PdfConverter(ImGearPDF.resourcePath + defaultEncodingPath2);
+									sharedEncoder = new PdfConverter(ImGearPDF.resourcePath + psConverterResourcePath);
 								}
 								else
 								{
@@ -556,7 +556,7 @@ public int HostEncoding
 			int threadId;
 			PdfEngine entry;
 
-			System.Collections.ArrayList syncRoot = lookup;
+			System.Collections.ArrayList syncRoot = threadEngines;
 			System.Threading.Monitor.Enter(syncRoot);
 			try
 			{
@@ -589,7 +589,7 @@ public int HostEncoding
 					if(entry.InitCount == 0)
 					{
 						entry.Dispose();
-						lookup.Remove(entry);
+						threadEngines.Remove(entry);
 					}
 				}
 			}
