@@ -10,7 +10,7 @@ namespace ImageGear.Formats.PDF
 
         internal ImGearPDFPage(PdfPage page, IG.ImGearMetadataFormats format)
         {
-            m_ImGearPDFDest = page;
+            m_Renderer = page;
             m_Format = format;
 
             ImGearPDFFixedRect box = page.CropBox;
@@ -37,14 +37,14 @@ namespace ImageGear.Formats.PDF
         private void ImageScanLinesCopy(IG.ImGearDIB dib, IG.ImGearDoubleRectangle area, double scaleX, double scaleY)
         {
             IG.ImGearArrayRef data = dib.GetImage();
-            m_ImGearPDFDest.RenderTile(ImGearPDFSmoothFlags.NONE, (uint)dib.BitDepth, area, (byte[])data.Content, BytesPerScanline(dib.Width, dib.BitDepth), scaleX, scaleY);
+            m_Renderer.RenderTile(ImGearPDFSmoothFlags.NONE, (uint)dib.BitDepth, area, (byte[])data.Content, BytesPerScanline(dib.Width, dib.BitDepth), scaleX, scaleY);
         }
 
         /// <summary>Creates a copy of the page that stays usable when this one is disposed.</summary>
         public ImGearPDFPage Clone()
         {
-            PdfPage page = PdfPage.Open(m_ImGearPDFDest.Document, m_ImGearPDFDest.PageNumber);
-            page.SetPdPage(m_ImGearPDFDest.handle);
+            PdfPage page = PdfPage.Open(m_Renderer.Document, m_Renderer.PageNumber);
+            page.SetPdPage(m_Renderer.handle);
             ImGearPDFPage copy = new ImGearPDFPage(page, m_Format);
             copy.Metadata.Child = Metadata.Child.Clone();
             return copy;
@@ -54,9 +54,9 @@ namespace ImageGear.Formats.PDF
         {
             if (!m_Disposed)
             {
-                if (disposing && m_ImGearPDFDest != null)
-                    m_ImGearPDFDest.Dispose();
-                m_ImGearPDFDest = null;
+                if (disposing && m_Renderer != null)
+                    m_Renderer.Dispose();
+                m_Renderer = null;
             }
             m_Disposed = true;
         }

@@ -21,7 +21,7 @@ namespace ImageGear.Formats.PDF
 		private const int PDF_DEFAULT_RESOLUTION = 72;
 		internal const int MaxImageSize = 65536;
 
-		private PdfPage m_ImGearPDFDest;
+		private PdfPage m_Renderer;
 		private bool m_Disposed;
 
         internal override PageKind Kind
@@ -31,8 +31,8 @@ namespace ImageGear.Formats.PDF
 
 		internal PdfPage Renderer
 		{
-			get { return m_ImGearPDFDest; }
-			set { m_ImGearPDFDest = value; }
+			get { return m_Renderer; }
+			set { m_Renderer = value; }
 		} // Renderer
 
 		internal IG.ImGearRectangle Bounds { get; }
@@ -49,11 +49,11 @@ namespace ImageGear.Formats.PDF
             GC.SuppressFinalize(this);
         }
 
-		private ImGearPDFFixedRect get_initial_rect(ImGearPDFFixedRect rect, Rotation da_root, int widthBmp, int heightBmp)
+		private ImGearPDFFixedRect get_initial_rect(ImGearPDFFixedRect rect, Rotation rotation, int widthBmp, int heightBmp)
 		{
 			ImGearPDFFixedRect retVal = new ImGearPDFFixedRect();
 
-			switch (da_root)
+			switch (rotation)
 			{
 				case Rotation.Degrees0:
 					retVal.Top      = rect.Top;
@@ -82,7 +82,7 @@ namespace ImageGear.Formats.PDF
 					retVal.Bottom   = rect.Left;
 					retVal.Right    = heightBmp - rect.Bottom;
 					break;
-			} //switch (da_root) 
+			} //switch (rotation) 
 
 			return retVal;
 		} // get_initial_rec
@@ -102,7 +102,7 @@ namespace ImageGear.Formats.PDF
 				data = dib.GetImage();
 			} //else .. if (dib is DibImage)
 
-			m_ImGearPDFDest.DrawTile(smoothFlags, (uint) dib.BitDepth, activeArea, orientation, (byte[]) data.Content, data.Content.Length);
+			m_Renderer.DrawTile(smoothFlags, (uint) dib.BitDepth, activeArea, orientation, (byte[]) data.Content, data.Content.Length);
 
 			if (dib is DibImage)
 			{
@@ -125,11 +125,11 @@ namespace ImageGear.Formats.PDF
 			} //if (dib is DibImage)
 		} // ImageScanLinesCopy	
 
-		private IG.ImGearRectangle TransformRectangleRead(IG.IImGearRectangle rectangle, Rotation da_root, int widthBmp, int heightBmp)
+		private IG.ImGearRectangle TransformRectangleRead(IG.IImGearRectangle rectangle, Rotation rotation, int widthBmp, int heightBmp)
 		{
 			IG.ImGearRectangle ret = (IG.ImGearRectangle) rectangle;
 
-			switch (da_root)
+			switch (rotation)
 			{
 				case Rotation.Degrees0 :
 				break;
@@ -154,25 +154,25 @@ namespace ImageGear.Formats.PDF
 					ret.Left   = rectangle.Top;
 					ret.Top    = widthBmp - rectangle.Right + 1;
 				break;
-			} //switch (da_root)
+			} //switch (rotation)
 
 			return ret;		
 		} //TransformRectangleRead 
 
-		private int get_bytes_per_scanline(int widthBits, int bitDepth)
+		private int get_bytes_per_scanline(int width, int bitDepth)
 		{
 			if (bitDepth > 8 && bitDepth < 16)
 				bitDepth = 16;
 
-			return (((widthBits * bitDepth) + 31) & ~31) >> 3;
+			return (((width * bitDepth) + 31) & ~31) >> 3;
 		} //get_bytes_per_scanline
 
-        private int get_bytes_per_scanline64(int widthBits, int bitDepth)
+        private int get_bytes_per_scanline64(int width, int bitDepth)
         {
 			if (bitDepth > 8 && bitDepth < 16)
 				bitDepth = 16;
 
-            return (((widthBits * bitDepth) + 63) & ~63) >> 3;
+            return (((width * bitDepth) + 63) & ~63) >> 3;
         }
 
         private bool is64()
@@ -188,15 +188,15 @@ namespace ImageGear.Formats.PDF
             return get_bytes_per_scanline(width, bitDepth);
         }
 
-        private int widthInPixels(int widthBits, int bitDepth)
+        private int widthInPixels(int width, int bitDepth)
         {
             if (is64())
             {
-                while (get_bytes_per_scanline64(widthBits, bitDepth) != get_bytes_per_scanline(widthBits, bitDepth))
-                    ++widthBits;
+                while (get_bytes_per_scanline64(width, bitDepth) != get_bytes_per_scanline(width, bitDepth))
+                    ++width;
             }
 
-            return widthBits;
+            return width;
         }
 
 		/// <summary>
