@@ -95,18 +95,18 @@ namespace ImageGear.Formats.PDF
         /// in a PDF file representing the action.</returns>
         public ImGearPDFBasDict GetDictionary()
         {
-            ImGearPDFBasDict ofDict = null;
+            ImGearPDFBasDict dict = null;
             try
             {
                 IntPtr result = CPDAction_GetDict(this.handle);
                 if (result != IntPtr.Zero)
                 {
-                    ofDict = new ImGearPDFBasDict(result);
+                    dict = new ImGearPDFBasDict(result);
                 }
             }
             catch (Exception exc) { ReportError(exc); }
 
-            return ofDict;
+            return dict;
         }
         #endregion
 

@@ -21,7 +21,7 @@ namespace ImageGear.Formats.PDF
         private static extern int CCosArray_GetLength(System.IntPtr pCosArray);
 
         [DllImport("IGPDF19nu.dll", EntryPoint = "CCosArray_Create")]
-        private static extern System.IntPtr CCosArray_Create(System.IntPtr pDict, ushort indirect, uint size);
+        private static extern System.IntPtr CCosArray_Create(System.IntPtr pDoc, ushort indirect, uint size);
 
         [DllImport("IGPDF19nu.dll", EntryPoint = "CCosArray_Put")]
         private static extern void CCosArray_Put(System.IntPtr pCosArray, int pos, System.IntPtr pCos);

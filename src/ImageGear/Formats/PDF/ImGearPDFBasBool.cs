@@ -16,7 +16,7 @@ namespace ImageGear.Formats.PDF
         private static extern bool CCosBool_GetVal(System.IntPtr pCosBool);
 
         [DllImport("IGPDF19nu.dll", EntryPoint = "CCosBool_Create")]
-        private static extern System.IntPtr CCosBool_Create(System.IntPtr pDict, ushort indirect, ushort val);
+        private static extern System.IntPtr CCosBool_Create(System.IntPtr pDoc, ushort indirect, ushort val);
         #endregion
         #endregion
         #region Private Instance Constructors

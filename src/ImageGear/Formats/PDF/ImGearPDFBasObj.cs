@@ -12,7 +12,7 @@ namespace ImageGear.Formats.PDF
         [DllImport("IGPDF19nu.dll", EntryPoint = "CCosObj_GetType")]
         private static extern ImGearPDFBasicType ObjType_Get(IntPtr pdfObj);
         [DllImport("IGPDF19nu.dll", EntryPoint = "CCosObj_Delete")]
-        private static extern IntPtr ObjType_Delete( IntPtr pdfObj );
+        private static extern IntPtr Obj_Delete( IntPtr pdfObj );
         #endregion Wrappers
            
         #region Methods
@@ -30,7 +30,7 @@ namespace ImageGear.Formats.PDF
         {
             try
             {
-                ObjType_Delete( handle );
+                Obj_Delete( handle );
             }
             catch (Exception exp)
             {

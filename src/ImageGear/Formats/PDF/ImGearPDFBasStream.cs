@@ -30,12 +30,12 @@ namespace ImageGear.Formats.PDF
         /// Creates a PDF stream object.
         /// </summary>
         /// <param name="doc">Owner document of the newly created object.</param>
-        /// <param name="dict">PDF dictionary.</param>
-        internal ImGearPDFBasStream(PdfDocumentHandle doc, ImGearPDFStream dict)
+        /// <param name="stream">The stream data.</param>
+        internal ImGearPDFBasStream(PdfDocumentHandle doc, ImGearPDFStream stream)
         {
             try
             {
-                handle = Stream_Create(doc.handle, dict.handle);
+                handle = Stream_Create(doc.handle, stream.handle);
             }
             catch (Exception exp)
             {

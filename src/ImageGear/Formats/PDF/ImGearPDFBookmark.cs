@@ -438,29 +438,29 @@ namespace ImageGear.Formats.PDF
         {
             try
             {
-                ImGearPDFDeviceN.HPPDFDeviceNBasicStruct cl = new ImGearPDFDeviceN.HPPDFDeviceNBasicStruct();
+                ImGearPDFDeviceN.HPPDFDeviceNBasicStruct deviceColor = new ImGearPDFDeviceN.HPPDFDeviceNBasicStruct();
                 switch (color.ChannelCount)
                 {
                     case 1:
-                        cl.Space = App.Pdf.Metadata.ColorModel.GRAY;
-                        cl.Value[0] = color[0];
+                        deviceColor.Space = App.Pdf.Metadata.ColorModel.GRAY;
+                        deviceColor.Value[0] = color[0];
                         break;
                     case 3:
-                        cl.Space = App.Pdf.Metadata.ColorModel.RGB;
-                        cl.Value[0] = color[0];
-                        cl.Value[1] = color[1];
-                        cl.Value[2] = color[2];
+                        deviceColor.Space = App.Pdf.Metadata.ColorModel.RGB;
+                        deviceColor.Value[0] = color[0];
+                        deviceColor.Value[1] = color[1];
+                        deviceColor.Value[2] = color[2];
                         break;
                     case 4:
-                        cl.Space = App.Pdf.Metadata.ColorModel.CMYK;
-                        cl.Value[0] = color[0];
-                        cl.Value[1] = color[1];
-                        cl.Value[2] = color[2];
-                        cl.Value[3] = color[3];
+                        deviceColor.Space = App.Pdf.Metadata.ColorModel.CMYK;
+                        deviceColor.Value[0] = color[0];
+                        deviceColor.Value[1] = color[1];
+                        deviceColor.Value[2] = color[2];
+                        deviceColor.Value[3] = color[3];
                         break;
                 }
 
-                Bookmark_SetColor(handle, cl);
+                Bookmark_SetColor(handle, deviceColor);
             }
             catch (Exception exp)
             {
