@@ -277,7 +277,7 @@ namespace PdfConversion
                     Lessmem,
                     byOutBuf,
                     byOutBuf.Length);
-                outStream = ByteStream.Ⴃ(byOutBuf, 0, OutBufSize, StreamAccessMode.Ⴀ.ႳႤ);
+                outStream = ByteStream.FromBuffer(byOutBuf, 0, OutBufSize, StreamAccessMode.ReadOnly);
                 outStream.Seek(0, StreamSeekOrigin.Begin);
             }
             catch (Exception e)

@@ -22,14 +22,10 @@ namespace ImageGear.Formats.PDF
     }
 
     /// <summary>Access modes of a stream made over a buffer.</summary>
-    public static class StreamAccessMode
+    public enum StreamAccessMode
     {
-        /// <summary>Access modes.</summary>
-        public enum Ⴀ
-        {
-            /// <summary>Read-only access.</summary>
-            ႳႤ
-        }
+        /// <summary>Read-only access.</summary>
+        ReadOnly
     }
 
     /// <summary>A stream of bytes held in memory that format drivers read and write.</summary>
@@ -47,7 +43,7 @@ namespace ImageGear.Formats.PDF
         }
 
         /// <summary>Creates a stream over a copy of part of a buffer.</summary>
-        public static ByteStream Ⴃ(byte[] data, int offset, int count, StreamAccessMode.Ⴀ mode)
+        public static ByteStream FromBuffer(byte[] data, int offset, int count, StreamAccessMode mode)
         {
             byte[] part = new byte[count];
             Array.Copy(data, offset, part, 0, count);
