@@ -17,15 +17,15 @@ namespace App.Pdf.Native
             try
             {
                 handle = CPDFEngine_Create(0, threadId);
-                string resourcesLocation2 = resourcesLocation;
+                string resourceDir = resourcesLocation;
                 if (!resourcesLocation.EndsWith(PdfConversion.TertiaryStrings.Lookup(1958999593)))
                 {
-                    resourcesLocation2 += PdfConversion.EngineStrings.GetString(1958999554);
+                    resourceDir += PdfConversion.EngineStrings.GetString(1958999554);
                 }
-                CPDFEngine_AddResourcePath(handle, 0, resourcesLocation2 + FirstResourceFolder);
-                CPDFEngine_AddResourcePath(handle, 1, resourcesLocation2 + SecondResourceFolder);
-                CPDFEngine_AddResourcePath(handle, 2, resourcesLocation2 + ThirdResourceFolder);
-                CPDFEngine_AddResourcePath(handle, -1, resourcesLocation2 + DefaultResourceFolder);
+                CPDFEngine_AddResourcePath(handle, 0, resourceDir + FirstResourceFolder);
+                CPDFEngine_AddResourcePath(handle, 1, resourceDir + SecondResourceFolder);
+                CPDFEngine_AddResourcePath(handle, 2, resourceDir + ThirdResourceFolder);
+                CPDFEngine_AddResourcePath(handle, -1, resourceDir + DefaultResourceFolder);
 
                 InitializePdf();
             }
