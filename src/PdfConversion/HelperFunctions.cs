@@ -102,10 +102,10 @@ namespace PdfConversion
                 }
                 CPSEngine_AddHostFontPath(handle, 0, hostFontDir + sFonts);
                 CPSEngine_AddHostFontPath(handle, 1, resourceDir + sFonts);
-                CPSEngine_SetATMFile(handle, resourceDir + CPSEngineFile);
+                CPSEngine_SetATMFile(handle, resourceDir + AtmFile);
                 CPSEngine_SetICCProfilePath(handle, resourceDir + ICCProfileFile);
-                CPSEngine_SetStartupFile(handle, resourceDir + CCFile);
-                CPSEngine_SetVMFile(handle, resourceDir + CPSEngineCMFile);
+                CPSEngine_SetStartupFile(handle, resourceDir + StartupFile);
+                CPSEngine_SetVMFile(handle, resourceDir + VmFile);
                 string tempDir = Path.GetTempPath();
                 if (!tempDir.EndsWith(StringTableTwo.GetString(1958999593)))
                 {
@@ -124,9 +124,9 @@ namespace PdfConversion
 
         #region Private statics
 
-        static readonly string CPSEngineFile = PathStrings.GetText(1958999555);
-        static readonly string CCFile = SecondaryStrings.Lookup(1958999575);
-        static readonly string CPSEngineCMFile = StringTableThree.GetString(1958999571);
+        static readonly string AtmFile = PathStrings.GetText(1958999555);
+        static readonly string StartupFile = SecondaryStrings.Lookup(1958999575);
+        static readonly string VmFile = StringTableThree.GetString(1958999571);
         static readonly string sFonts = TertiaryStrings.Lookup(1958999583);
         static readonly string ICCProfileFile = PrimaryStrings.Lookup(1958999581);
 
@@ -141,16 +141,16 @@ namespace PdfConversion
         public int InitCount {
             get {
                 {
-                    int Cc = 0;
+                    int initCount = 0;
                     try
                     {
-                        Cc = CPSEngine_GetInitCount(handle);
+                        initCount = CPSEngine_GetInitCount(handle);
                     }
                     catch (Exception e)
                     {
                         ReportError(e);
                     }
-                    return Cc;
+                    return initCount;
                 }
             }
         }
@@ -206,7 +206,7 @@ namespace PdfConversion
         /// </param>
         public string ConvertFile(string Input, int PageNumber, int OutputDpi, string OutputPath, bool Lessmem)
         {
-            StringBuilder su = new StringBuilder(256);
+            StringBuilder output = new StringBuilder(256);
             try
             {
                 CPSEngine_ConvertPStoPDF_file(
@@ -216,13 +216,13 @@ namespace PdfConversion
                     OutputDpi,
                     OutputPath,
                     Lessmem,
-                    su);
+                    output);
             }
             catch (Exception e)
             {
                 ReportError(e);
             }
-            return su.ToString();
+            return output.ToString();
         }
 
         /// <summary>
@@ -332,30 +332,30 @@ namespace PdfConversion
         /// </summary>
         static internal bool ValidateResourceFiles(string resourcePath)
         {
-            bool True = true;
+            bool allFound = true;
 
-            if (File.Exists(resourcePath + CPSEngineFile) == false)
+            if (File.Exists(resourcePath + AtmFile) == false)
             {
                 if (ImGearWarning.AddWarning != null)
-                    ImGearWarning.Report(ImGearErrorCodes.UnableToStart, PathStrings.GetText(1958999564) + CPSEngineFile + SecondaryStrings.Lookup(1958999568));
+                    ImGearWarning.Report(ImGearErrorCodes.UnableToStart, PathStrings.GetText(1958999564) + AtmFile + SecondaryStrings.Lookup(1958999568));
                 
-                True = false;                
+                allFound = false;                
             }
-            if (File.Exists(resourcePath + CCFile) == false)
+            if (File.Exists(resourcePath + StartupFile) == false)
             {
                 if (ImGearWarning.AddWarning != null)
-                    ImGearWarning.Report(ImGearErrorCodes.UnableToStart, PathStrings.GetText(1958999564) + CCFile + SecondaryStrings.Lookup(1958999568));
+                    ImGearWarning.Report(ImGearErrorCodes.UnableToStart, PathStrings.GetText(1958999564) + StartupFile + SecondaryStrings.Lookup(1958999568));
             
-                True = false;                
+                allFound = false;                
             }
-            if (File.Exists(resourcePath + CPSEngineCMFile) == false)
+            if (File.Exists(resourcePath + VmFile) == false)
             {
                 if (ImGearWarning.AddWarning != null)
-                    ImGearWarning.Report(ImGearErrorCodes.UnableToStart, PathStrings.GetText(1958999564) + CPSEngineCMFile + SecondaryStrings.Lookup(1958999568));
+                    ImGearWarning.Report(ImGearErrorCodes.UnableToStart, PathStrings.GetText(1958999564) + VmFile + SecondaryStrings.Lookup(1958999568));
             
-                True = false;                
+                allFound = false;                
             }
-            return True;
+            return allFound;
         }
         #endregion
     }
