@@ -46,7 +46,7 @@ namespace ImageGear.Formats.PDF.Tests
             Assert.Equal(300, Field<int>(pdf, "PrintResolutionX"));
             Assert.Equal(8, Field<int>(pdf, "PrintDepth"));
             Assert.Equal("", Field<string>(pdf, "Password"));
-            Assert.Equal((ImGearPDFSmoothFlags)13, Field<ImGearPDFSmoothFlags>(pdf, "SmoothFlags"));
+            Assert.Equal(ImGearPDFSmoothFlags.TEXT | ImGearPDFSmoothFlags.IMAGE | ImGearPDFSmoothFlags.BICUBIC, Field<ImGearPDFSmoothFlags>(pdf, "SmoothFlags"));
             Assert.Equal(ImGearPDFSaveFlags.FULL | ImGearPDFSaveFlags.COLLECT_GARBAGE, Field<ImGearPDFSaveFlags>(pdf, "SaveFlags"));
             Assert.Equal(ImGearCompressions.Deflate, Field<ImGearCompressions>(pdf, "DefaultCompression"));
             Assert.Equal(ImGearPDFPageDrawMode.NORMAL, Field<ImGearPDFPageDrawMode>(pdf, "DrawMode"));

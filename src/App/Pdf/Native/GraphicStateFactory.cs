@@ -20,17 +20,17 @@ namespace App.Pdf.Native
 
         public static ImGearPDEGraphicState CreateDefaultState()
         {
-            ImGearPDEGraphicState pGS = null;
+            ImGearPDEGraphicState state = null;
             try
             {
-                FilterDefinitions.GraphicStateData tGS = new FilterDefinitions.GraphicStateData();
-                GraphicStateFactory.GetDefaultGState(tGS);
-                pGS = new ImGearPDEGraphicState(tGS);
+                FilterDefinitions.GraphicStateData stateData = new FilterDefinitions.GraphicStateData();
+                GraphicStateFactory.GetDefaultGState(stateData);
+                state = new ImGearPDEGraphicState(stateData);
             }
             catch (System.Exception)
             {
             }
-            return pGS;
+            return state;
         }
     }
 }

@@ -22,7 +22,7 @@ namespace App.Pdf.Native
 
         private void FillBasicParameters()
         {
-            m_ID = (ImGearFormats)13;
+            m_ID = ImGearFormats.PDF;
             m_Name = PdfConversion.SecondaryStrings.Lookup(1958999583);
             m_FullName = PdfConversion.TertiaryStrings.Lookup(1958999559);
             m_DefaultExtension = PdfConversion.StringTableTwo.GetString(1958999553);
@@ -42,8 +42,8 @@ namespace App.Pdf.Native
             m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.EngineStrings.GetString(1958999565), (int)ImGearPDF.DefaultDepth));
             m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.StringTableThree.GetString(1958999553), (int)ImGearPDF.BitsPerComponent));
             m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.StringTableOne.GetString(1958999562), PdfConversion.StringTableThree.GetString(1958999593)));
-            m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.StringTableTwo.GetString(1958999552), (ImGearPDFSmoothFlags)13));
-            m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.StringTableOne.GetString(1958999564), (ImGearCompressions)1));
+            m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.StringTableTwo.GetString(1958999552), ImGearPDFSmoothFlags.TEXT | ImGearPDFSmoothFlags.IMAGE | ImGearPDFSmoothFlags.BICUBIC));
+            m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.StringTableOne.GetString(1958999564), ImGearCompressions.Deflate));
             m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.StringTableOne.GetString(1958999555), false));
             m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.StringTableOne.GetString(1958999554), 0));
             m_Parameters.AddParameter(new ImGearControlParameter(PdfConversion.StringTableOne.GetString(1958999553), 0));
@@ -108,13 +108,13 @@ namespace App.Pdf.Native
         public override ImGearPage LoadPage(ByteStream stream, int page, PageSpec pageSpec, ExportOptionsBase params_)
         {
             PdfFormat.SaveOptions save_options = (PdfFormat.SaveOptions)params_;
-            ImGearPDFPage page_reader;
+            ImGearPDFPage pdf_page;
 
             FilterDefinitions.PdfDocumentHandle doc = FilterDefinitions.PdfDocumentHandle.OpenFromStream(stream, save_options.Password);
-            page_reader = new ImGearPDFPage(doc.GetPage(page), ImGearMetadataFormats.PDF);
+            pdf_page = new ImGearPDFPage(doc.GetPage(page), ImGearMetadataFormats.PDF);
             doc.Dispose();
 
-            return page_reader;
+            return pdf_page;
         }
 
         public override ImGearDocument LoadDocument(ByteStream stream, int page_start, int page_count, PageSpec pageSpec, ExportOptionsBase params_)
@@ -122,7 +122,7 @@ namespace App.Pdf.Native
             PdfFormat.SaveOptions save_options = (PdfFormat.SaveOptions)params_;
 
             FilterDefinitions.PdfDocumentHandle doc = FilterDefinitions.PdfDocumentHandle.OpenFromStream(stream, save_options.Password);
-            ImGearPDFDocument reader = new ImGearPDFDocument(doc, pageSpec);
+            ImGearPDFDocument document = new ImGearPDFDocument(doc, pageSpec);
 
             int first_page;
 
@@ -152,14 +152,14 @@ namespace App.Pdf.Native
 
             for (int i = first_page; i < first_page + pages_to_load; i++)
             {
-                ImGearPDFDocumentPageArray pages = (ImGearPDFDocumentPageArray)reader.Pages;
+                ImGearPDFDocumentPageArray pages = (ImGearPDFDocumentPageArray)document.Pages;
                 pages.AddPage(null);
             }
 
-            reader.FirstPageIndex = first_page;
-            reader.LoadedPageCount = pages_to_load;
+            document.FirstPageIndex = first_page;
+            document.LoadedPageCount = pages_to_load;
 
-            return reader;
+            return document;
         }
 
         public override bool SavePage(ImGearPage page, ImGearCompressions compression, ImGearSaveOptions params_)
